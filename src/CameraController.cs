@@ -38,11 +38,10 @@ public class CameraController : MonoBehaviour {
         else
         {
             Cameras[index].gameObject.SetActive(true);
-            // Each later switch is scheduled RealTime[index] after the current one, so the running
-            // totals act as delays; after the last camera the cycle returns to the first and is
-            // not rescheduled.
+            // Each later switch is scheduled this camera's own Time entry after the current one;
+            // after the last camera the cycle returns to the first and is not rescheduled.
             if (index < Cameras.Length)
-                Invoke("SwitchCamera", RealTime[index]);
+                Invoke("SwitchCamera", Time[index]);
         }
     }
     public Camera[] Cameras;

@@ -110,7 +110,7 @@ public class FirebaseRemoteConfig : MonoBehaviour
     }
 
     /// <summary>
-    /// Repeats the startup sequence, but its defaults leave out "first_moto_slow".
+    /// Repeats the startup sequence with the same defaults.
     /// </summary>
     public void test()
     {
@@ -137,6 +137,7 @@ public class FirebaseRemoteConfig : MonoBehaviour
                 defaults.Add("tut_case_fixed", tut_case_fixed);
                 defaults.Add("tut_multi_fixed", tut_multi_fixed);
                 defaults.Add("iap_entry_id", "sp_0");
+                defaults.Add("first_moto_slow", first_moto_slow);
 
                 Firebase.RemoteConfig.FirebaseRemoteConfig.SetDefaults(defaults);
 

@@ -29,8 +29,15 @@ public class FloatingText : MonoBehaviour {
     }
 	// Update is called once per frame
 	void Update () {
-        // Hiding the object while paused also stops Update, so nothing here reactivates it.
-        gameObject.SetActive(!GameController.instance.isPaused);
+        // While paused the renderers are hidden and nothing moves; Update keeps running, so they
+        // come back once the game resumes.
+        bool paused = GameController.instance.isPaused;
+        foreach (Renderer ren in renderers)
+        {
+            ren.enabled = !paused;
+        }
+        if (paused)
+            return;
         transform.position = new Vector3(transform.position.x, transform.position.y + speed * Time.deltaTime, transform.position.z);
         time -= Time.deltaTime;
         if(time <= 0)

@@ -89,7 +89,7 @@ namespace MIVEFEN.Ads
 
         public static bool testModeEnabled = false;
         /// <summary>
-        /// Device ids added as test devices to banner requests only while testModeEnabled is true.
+        /// Device ids added as test devices to ad requests only while testModeEnabled is true.
         /// </summary>
         public static string[] testDevices = 
             {
@@ -122,6 +122,37 @@ namespace MIVEFEN.Ads
                 "336DBA60227C497862F3D32888B864A8"     // iPad
             };
 
+        /// <summary>
+        /// Every ad request is built here: the test devices in test mode, and the content rating
+        /// when one is set.
+        /// </summary>
+        public static AdRequest CreateAdRequest()
+        {
+            AdRequest request;
+            AdRequest.Builder nonPersonalizedAdsrequestBuilder = new AdRequest.Builder();
+            if (AdHelper.testModeEnabled)
+            {
+                foreach (string s in AdHelper.testDevices)
+                {
+                    nonPersonalizedAdsrequestBuilder.AddTestDevice(s);
+                }
+            }
+
+            // The property rereads PlayerPrefs on each access, so the value is read twice
+            // here.
+            if(AdHelper.AdContentFilteringVal != AdHelper.AdContentFiltering.None)
+            {
+                string AdContentFilteringVal = AdHelper.AdContentFilteringVal.ToString().ToUpper();
+                // max_ad_content_rating takes the rating in upper case, e.g. "PG" or "MA".
+                request = nonPersonalizedAdsrequestBuilder.AddExtra("max_ad_content_rating", AdContentFilteringVal).Build();
+            }
+            else
+            {
+                request = nonPersonalizedAdsrequestBuilder.Build();
+            }
+            return request;
+        }
+
         public static bool bannerIsLoading = false;
         public static bool bannerInitialized = false;
         public static bool bannerLoaded = false;
@@ -129,8 +160,8 @@ namespace MIVEFEN.Ads
         public static bool currentAppVersionNoAds = false;
         private static int[] appVersionNoAds = { };
         /// <summary>
-        /// Returns null when never saved. The stored string ends with a comma, so the last array
-        /// slot stays 0, e.g. "3,5," gives {3,5,0}; a non-numeric entry makes int.Parse throw.
+        /// Returns null when never saved. The stored string ends with a comma, whose empty entry is
+        /// skipped, e.g. "3,5," gives {3,5}; a non-numeric entry makes int.Parse throw.
         /// </summary>
         public static int[] AppVersionNoAds
         {
@@ -138,7 +169,7 @@ namespace MIVEFEN.Ads
             {
                 if (PlayerPrefs.HasKey("appVersionNoAds"))
                 {
-                    string[] array = PlayerPrefs.GetString("appVersionNoAds").Split(',');
+                    string[] array = PlayerPrefs.GetString("appVersionNoAds").Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries);
                     appVersionNoAds = new int[array.Length];
                     for (int i = 0; i < array.Length; i++)
                     {

@@ -192,6 +192,7 @@ namespace MIVEFEN.Ads.Internal
                 banner.LoadSuccessEvent += BannerLoaded;
                 banner.ClosedEvent += BannerHide;
                 banner.LoadFailEvent += BannerLoadFailed;
+                banner.LoadFailEvent += BannerLoadFail;
 
                 RequestBanner();
             }
@@ -375,6 +376,7 @@ namespace MIVEFEN.Ads.Internal
         {
             banner.LoadSuccessEvent -= BannerLoaded;
             banner.LoadFailEvent -= BannerLoadFailed;
+            banner.LoadFailEvent -= BannerLoadFail;
             banner.ClosedEvent -= BannerHide;
         }
         #endregion

@@ -101,30 +101,7 @@ namespace MIVEFEN.Ads.Wrappers
             {
                 isLoading = true;
 
-                AdRequest request;
-                AdRequest.Builder nonPersonalizedAdsrequestBuilder = new AdRequest.Builder();
-                if (AdHelper.testModeEnabled)
-                {
-                    foreach (string s in AdHelper.testDevices)
-                    {
-                        nonPersonalizedAdsrequestBuilder.AddTestDevice(s);
-                    }
-                }
-
-                // The property rereads PlayerPrefs on each access, so the value is read twice
-                // here.
-                if(AdHelper.AdContentFilteringVal != AdHelper.AdContentFiltering.None)
-                {
-                    string AdContentFilteringVal = AdHelper.AdContentFilteringVal.ToString().ToUpper();
-                    // max_ad_content_rating takes the rating in upper case, e.g. "PG" or "MA".
-                    request = nonPersonalizedAdsrequestBuilder.AddExtra("max_ad_content_rating", AdContentFilteringVal).Build();
-                }
-                else
-                {
-                    request = nonPersonalizedAdsrequestBuilder.Build();
-                }
-
-                placement.LoadAd(request);
+                placement.LoadAd(AdHelper.CreateAdRequest());
             }
         }
 
