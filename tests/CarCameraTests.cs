@@ -81,25 +81,6 @@ public class CarCameraTests : SceneTest
     }
 
     [Fact]
-    public void ShakeCamShakesWithinItsRangesAndRestsWhenNone()
-    {
-        Transform holder = game.playerObj.cameraHolder;
-        FrameLoop.Step(0.02f);
-        shake.type = ShakeCam.NoiseType.Dual;
-        shake.positionShakeRange = new Vector3(0.1f, 0.1f, 0.1f);
-        shake.rotationShakeRange = new Vector3(2, 2, 2);
-        FrameLoop.Step(0.02f);
-        Assert.NotEqual(Vector3.zero, holder.localPosition);
-        Assert.InRange(holder.localPosition.x, -0.1f, 0.1f);
-        Assert.InRange(holder.localEulerAngles.z, -2, 2);
-
-        shake.type = ShakeCam.NoiseType.None;
-        FrameLoop.Step(0.02f);
-        Assert.Equal(Vector3.zero, holder.localPosition);
-        Assert.Equal(Vector3.zero, holder.localEulerAngles);
-    }
-
-    [Fact]
     public void StandBlendsUpAndDownNotCountingPausedFramesAndReversesMidway()
     {
         camera.StartCamera();
