@@ -29,7 +29,7 @@ namespace UnityEngine
                 behaviour.started = true;
                 Call(behaviour, "Start", null);
             }
-            foreach (MonoBehaviour behaviour in running.Where(b => b.started && b.enabled && b.gameObject.activeInHierarchy))
+            foreach (MonoBehaviour behaviour in running.Where(b => b.enabled && b.gameObject.activeInHierarchy))
                 Call(behaviour, "Update", null);
 
             foreach (MonoBehaviour behaviour in objects.ToList().SelectMany(go => go.components.OfType<MonoBehaviour>()))
