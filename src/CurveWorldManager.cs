@@ -4,7 +4,7 @@ using VacuumShaders.CurvedWorld;
 
 /// <summary>
 /// A single persistent instance that randomly bends the curved world during a run; later copies
-/// never register and never find their controller.
+/// never register, and only switch off their own controller.
 /// </summary>
 public class CurveWorldManager : MonoBehaviour
 {
@@ -39,11 +39,10 @@ public class CurveWorldManager : MonoBehaviour
 
 	void Awake()
 	{
+		_CurvedWorldController = GetComponent<CurvedWorld_Controller>();
 		if(_Instance == null)
 		{
 			_Instance = this;
-			
-			_CurvedWorldController = GetComponent<CurvedWorld_Controller>();
 
 			DontDestroyOnLoad(gameObject);
 		}

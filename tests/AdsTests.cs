@@ -86,6 +86,11 @@ public class AdsTests : SceneTest
         Screen.dpi = 340;
         Screen.width = 1020;
         Assert.False(AdHelper.IsTablet());
+        // A 7 inch tablet of 1200x1920 px at 323 dpi is only 594 dp wide in portrait.
+        Screen.dpi = 323;
+        Screen.width = 1200;
+        Screen.height = 1920;
+        Assert.False(AdHelper.IsTablet());
     }
 
     [Fact]

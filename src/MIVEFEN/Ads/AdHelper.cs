@@ -205,7 +205,7 @@ namespace MIVEFEN.Ads
             return Internal.Parameters.isConnected();
         }
         /// <summary>
-        /// Tablet means a diagonal over 6 inches and a width over 728 px.
+        /// Tablet means a diagonal over 6 inches and a width over 728 dp.
         /// </summary>
         public static bool IsTablet()
         {
@@ -237,8 +237,10 @@ namespace MIVEFEN.Ads
         private static bool CanFitTabletBanner()
         {
             bool can = false;
-            // max possible banner width 728dp
-            if (Screen.width > 728)
+            // max possible banner width 728dp; a dp is a pixel at 160 dpi, and an unknown dpi
+            // counts as 170 as in GetScreenInchSize.
+            float dpi = Mathf.Approximately(Screen.dpi, 0f) ? 170f : Screen.dpi;
+            if (Screen.width * 160f / dpi > 728)
             {
                 can = true;
             }
