@@ -15,7 +15,7 @@ public class CurveWorldManager : MonoBehaviour
 
     //curve movement will choose the initial delay range on config: init_time_min,init_time_max
 	
-	//each bending will bend to random direction in range of  min_m_k, max_m_k, min_z_n, max_z_n, min_p_j, max_p_j,min_l_t, max_l_t (these are angles)
+	//each bending will bend to random direction in range of  min_up_angle, max_up_angle, min_down_angle, max_down_angle, min_right_angle, max_right_angle,min_left_angle, max_left_angle (these are angles)
     //each bending direction will have their own range
 
     //curve movement will choose the time range before the next bending : min_time_next,max_time_next
@@ -28,7 +28,7 @@ public class CurveWorldManager : MonoBehaviour
     float left_chance, right_chance, straight_chance;
     float up_chance, down_chance, flat_chance,higher_flat_chance,module_change_chance;
     float init_time_min, init_time_max;
-    float min_m_k, max_m_k, min_z_n, max_z_n, min_p_j, max_p_j, min_l_t, max_l_t;
+    float min_up_angle, max_up_angle, min_down_angle, max_down_angle, min_right_angle, max_right_angle, min_left_angle, max_left_angle;
     float min_time_next, max_time_next;
 
     float _CurveSpeedFactor;
@@ -71,14 +71,14 @@ public class CurveWorldManager : MonoBehaviour
         init_time_min = InGameTSVManager.instance.WorldInitTimeRange(ID, 0);
         init_time_max = InGameTSVManager.instance.WorldInitTimeRange(ID, 1);
 
-        min_m_k = InGameTSVManager.instance.WorldUpAngleRange(ID, 0);
-        max_m_k = InGameTSVManager.instance.WorldUpAngleRange(ID, 1);
-        min_z_n = InGameTSVManager.instance.WorldDownAngleRange(ID, 0);
-        max_z_n = InGameTSVManager.instance.WorldDownAngleRange(ID, 1);
-        min_p_j = InGameTSVManager.instance.WorldRightAngleRange(ID, 0);
-        max_p_j = InGameTSVManager.instance.WorldRightAngleRange(ID, 1);
-        min_l_t = InGameTSVManager.instance.WorldLeftAngleRange(ID, 0);
-        max_l_t = InGameTSVManager.instance.WorldLeftAngleRange(ID, 1);
+        min_up_angle = InGameTSVManager.instance.WorldUpAngleRange(ID, 0);
+        max_up_angle = InGameTSVManager.instance.WorldUpAngleRange(ID, 1);
+        min_down_angle = InGameTSVManager.instance.WorldDownAngleRange(ID, 0);
+        max_down_angle = InGameTSVManager.instance.WorldDownAngleRange(ID, 1);
+        min_right_angle = InGameTSVManager.instance.WorldRightAngleRange(ID, 0);
+        max_right_angle = InGameTSVManager.instance.WorldRightAngleRange(ID, 1);
+        min_left_angle = InGameTSVManager.instance.WorldLeftAngleRange(ID, 0);
+        max_left_angle = InGameTSVManager.instance.WorldLeftAngleRange(ID, 1);
 
         min_time_next = InGameTSVManager.instance.WorldNextTimeRange(ID, 0);
         max_time_next = InGameTSVManager.instance.WorldNextTimeRange(ID, 1);
@@ -175,13 +175,13 @@ public class CurveWorldManager : MonoBehaviour
         {
             if(bendDirection == 0)
             {
-                range = Random.Range(min_p_j, max_p_j);
+                range = Random.Range(min_right_angle, max_right_angle);
             } else if(bendDirection == 1)
             {
                 range = 0;
             } else if(bendDirection == 2)
             {
-                range = Random.Range(min_l_t, max_l_t);
+                range = Random.Range(min_left_angle, max_left_angle);
             } else
             {
                 //illegal
@@ -191,7 +191,7 @@ public class CurveWorldManager : MonoBehaviour
         {
             if (bendDirection == 0)
             {
-                range = Random.Range(min_m_k, max_m_k);
+                range = Random.Range(min_up_angle, max_up_angle);
             }
             else if (bendDirection == 1)
             {
@@ -199,7 +199,7 @@ public class CurveWorldManager : MonoBehaviour
             }
             else if (bendDirection == 2)
             {
-                range = Random.Range(min_z_n, max_z_n);
+                range = Random.Range(min_down_angle, max_down_angle);
             }
             else
             {

@@ -58,10 +58,10 @@ public class InGameTSVManager : MonoBehaviour {
 
     // Each range reads its min column at index 0 and its max column at index 1.
     public float WorldInitTimeRange(int ID, int index) { return Range(ID, index, "init_time"); }
-    public float WorldUpAngleRange(int ID, int index) { return Range(ID, index, "m_k"); }
-    public float WorldDownAngleRange(int ID, int index) { return Range(ID, index, "z_n"); }
-    public float WorldRightAngleRange(int ID, int index) { return Range(ID, index, "p_j"); }
-    public float WorldLeftAngleRange(int ID, int index) { return Range(ID, index, "l_t"); }
+    public float WorldUpAngleRange(int ID, int index) { return Range(ID, index, "up_angle"); }
+    public float WorldDownAngleRange(int ID, int index) { return Range(ID, index, "down_angle"); }
+    public float WorldRightAngleRange(int ID, int index) { return Range(ID, index, "right_angle"); }
+    public float WorldLeftAngleRange(int ID, int index) { return Range(ID, index, "left_angle"); }
     public float WorldNextTimeRange(int ID, int index) { return Range(ID, index, "time_next"); }
 
     float Range(int ID, int index, string name)

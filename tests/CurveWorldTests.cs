@@ -6,7 +6,7 @@ public class CurveWorldTests : SceneTest
     // Row 0 always bends right (2..4) and down (-3..-1); row 1, for VIP turns level 3, always bends
     // left (-9..-8) and up (8..9). Both start after 1 s and wait 100 s between bends.
     const string Table =
-        "id\tleft_chance\tright_chance\tstraight_chance\tup_chance\tdown_chance\tflat_chance\tmin_init_time\tmax_init_time\tmin_m_k\tmax_m_k\tmin_z_n\tmax_z_n\tmin_p_j\tmax_p_j\tmin_l_t\tmax_l_t\tmin_time_next\tmax_time_next\tbend_mod\tvip_turns_lvl\n" +
+        "id\tleft_chance\tright_chance\tstraight_chance\tup_chance\tdown_chance\tflat_chance\tmin_init_time\tmax_init_time\tmin_up_angle\tmax_up_angle\tmin_down_angle\tmax_down_angle\tmin_right_angle\tmax_right_angle\tmin_left_angle\tmax_left_angle\tmin_time_next\tmax_time_next\tbend_mod\tvip_turns_lvl\n" +
         "0\t0\t1\t0\t0\t1\t0\t1\t1\t8\t9\t-3\t-1\t2\t4\t-9\t-8\t100\t100\t1\t0\n" +
         "1\t1\t0\t0\t1\t0\t0\t1\t1\t8\t9\t-3\t-1\t2\t4\t-9\t-8\t100\t100\t1\t3\n";
 
