@@ -129,26 +129,26 @@ namespace MIVEFEN.Ads
         public static AdRequest CreateAdRequest()
         {
             AdRequest request;
-            AdRequest.Builder nonPersonalizedAdsrequestBuilder = new AdRequest.Builder();
-            if (AdHelper.testModeEnabled)
+            AdRequest.Builder requestBuilder = new AdRequest.Builder();
+            if (testModeEnabled)
             {
-                foreach (string s in AdHelper.testDevices)
+                foreach (string s in testDevices)
                 {
-                    nonPersonalizedAdsrequestBuilder.AddTestDevice(s);
+                    requestBuilder.AddTestDevice(s);
                 }
             }
 
             // The property rereads PlayerPrefs on each access, so the value is read twice
             // here.
-            if(AdHelper.AdContentFilteringVal != AdHelper.AdContentFiltering.None)
+            if(AdContentFilteringVal != AdContentFiltering.None)
             {
-                string AdContentFilteringVal = AdHelper.AdContentFilteringVal.ToString().ToUpper();
+                string rating = AdContentFilteringVal.ToString().ToUpper();
                 // max_ad_content_rating takes the rating in upper case, e.g. "PG" or "MA".
-                request = nonPersonalizedAdsrequestBuilder.AddExtra("max_ad_content_rating", AdContentFilteringVal).Build();
+                request = requestBuilder.AddExtra("max_ad_content_rating", rating).Build();
             }
             else
             {
-                request = nonPersonalizedAdsrequestBuilder.Build();
+                request = requestBuilder.Build();
             }
             return request;
         }
