@@ -23,7 +23,7 @@ public class CurveWorldManager : MonoBehaviour
 	//each bend will have a time period to move to its direction
 
 	//once the bendings reaches to its max angles it will stop and tries to move to next direction in certain range of time
-	VacuumShaders.CurvedWorld.CurvedWorld_Controller _CurvedWorldController;
+	CurvedWorld_Controller _CurvedWorldController;
 
     float left_chance, right_chance, straight_chance;
     float up_chance, down_chance, flat_chance,higher_flat_chance,module_change_chance;
